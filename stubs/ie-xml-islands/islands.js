@@ -31,12 +31,12 @@
 	// 给文档加上 parseError；文档为空或有解析错误时 errorCode 不为 0
 	function withParseError(doc, reason, url)
 	{
-		var error = doc == null ? null : doc.getElementsByTagName('parsererror')[0];
-		if (error != null)
-			reason = error.textContent;
-		else if (doc != null)
-			reason = '';
-		if (doc == null)
+		if (doc != null)
+		{
+			var error = doc.getElementsByTagName('parsererror')[0];
+			reason = error == null ? '' : error.textContent;
+		}
+		else
 			doc = document.implementation.createDocument(null, null, null);
 		doc.parseError = { errorCode: reason ? 1 : 0, reason: reason, url: url };
 		return doc;

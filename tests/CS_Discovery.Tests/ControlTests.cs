@@ -164,9 +164,7 @@ namespace CS_Discovery.Tests
 			SkyTreeViewControl tree = new SkyTreeViewControl();
 			SkyTreeNode d = new SkyTreeNode();
 			tree.Nodes.AddRange( new SkyTreeNode[]{ owner , d } );
-			SkyTreeNodeList all = tree.AllNodes;
-			Assert.Equal( new SkyTreeNode[]{ owner , a , b , c , d } , new SkyTreeNode[]{ all[0] , all[1] , all[2] , all[3] , all[4] } );
-			Assert.Equal( 5 , all.Count );
+			Assert.Equal( new SkyTreeNode[]{ owner , a , b , c , d } , tree.AllNodes.Cast<SkyTreeNode>() );
 		}
 	}
 }

@@ -83,7 +83,7 @@ order by
 							SkyTreeNode node3 = new SkyTreeNode();
 							node3.Text = str3 ;
 							node3.Icon = "product.bmp" ;
-							node3.OnClick = "alert('"+str3+"')" ;
+							node3.OnClick = "alert('"+HttpUtility.JavaScriptStringEncode(str3)+"')" ;
 							node2.Nodes.Add( node3 );
 						}
 						reader.Close();

@@ -13,6 +13,7 @@ insert into products values ( 2 , '牛奶' );
 insert into products values ( 3 , '蕃茄酱' );
 insert into products values ( 4 , '盐' );
 insert into products values ( 5 , '麻油' );
+insert into products values ( 6 , 'Anton''s 辣酱' );
 
 insert into orders values ( 10248 , 'ALFKI' , '余小姐' );
 insert into orders values ( 10249 , 'ANTON' , '陈先生' );
@@ -30,3 +31,4 @@ insert into orderdetails values ( 10252 , 2 , 5 );
 insert into orderdetails values ( 10252 , 4 , 20 );
 insert into orderdetails values ( 10252 , 5 , 8 );
 insert into orderdetails values ( 10253 , 3 , 20 );
+insert into orderdetails values ( 10253 , 6 , 12 );

@@ -87,7 +87,7 @@ where
 							writer.WriteElementString("Text" 
 								, Convert.ToString(reader.GetValue(0)) ) ;
 							writer.WriteElementString("OnClick" 
-								,"alert('" + Convert.ToString(reader.GetValue(0)) +"')");
+								,"alert('" + HttpUtility.JavaScriptStringEncode(Convert.ToString(reader.GetValue(0))) +"')");
 							writer.WriteEndElement();
 						}
 						reader.Close();

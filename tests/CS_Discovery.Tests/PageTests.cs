@@ -65,6 +65,9 @@ namespace CS_Discovery.Tests
 			Assert.Equal( new string[]{ "牛奶" , "盐" , "麻油" } , Texts( products , "Text" ) );
 			Assert.Equal( new string[]{ "alert('牛奶')" , "alert('盐')" , "alert('麻油')" } , Texts( products , "OnClick" ) );
 
+			XmlDocument products2 = mySite.GetXml( "TreeViewNodeXml.aspx?KeyType=orderdetails&KeyValue=10253" );
+			Assert.Equal( new string[]{ "alert('Anton\\u0027s 辣酱')" , "alert('蕃茄酱')" } , Texts( products2 , "OnClick" ) );
+
 			XmlDocument none = mySite.GetXml( "TreeViewNodeXml.aspx" );
 			Assert.Equal( "Nodes" , none.DocumentElement.Name );
 			Assert.False( none.DocumentElement.HasChildNodes );
@@ -93,9 +96,10 @@ namespace CS_Discovery.Tests
 				"  盐 alert('盐')" ,
 				"  苹果汁 alert('苹果汁')" ,
 				" 10253 李小姐" ,
+				"  Anton's 辣酱 alert('Anton\\u0027s 辣酱')" ,
 				"  蕃茄酱 alert('蕃茄酱')"
 			} , Nodes( Between( html , "id=\"myTreeView\"" , "id=\"lblInfo2\"" ) ) );
-			Assert.Contains( ">本控件共有节点 18 个<" , html );
+			Assert.Contains( ">本控件共有节点 19 个<" , html );
 			Assert.Equal( new string[]
 			{
 				"三川实业有限公司 TreeViewNodeXml.aspx?KeyType=customerid&amp;KeyValue=ALFKI" ,

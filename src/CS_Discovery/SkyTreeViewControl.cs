@@ -77,10 +77,10 @@ namespace CS_Discovery
 		///  向某一SkyTreeNodeList容器中添加节点
 		/// </summary>
 		/// <param name="list">要添加的目标容器</param>
-		/// <param name="list2">要添加的节点容器</param>
-		private void AddNodes( SkyTreeNodeList list , SkyTreeNodeList list2)
+		/// <param name="nodes">要添加的节点容器</param>
+		private void AddNodes( SkyTreeNodeList list , SkyTreeNodeList nodes)
 		{
-			foreach( SkyTreeNode node in list2 )
+			foreach( SkyTreeNode node in nodes )
 			{
 				list.Add( node );
 				if( node.Nodes.Count > 0 )
@@ -223,16 +223,16 @@ namespace CS_Discovery
 " ;
 			if( this.Page.Header != null )
 			{
-				bool memflag = false ;
+				bool bolStyleExists = false ;
 				foreach( Control control in this.Page.Header.Controls )
 				{
 					if( control.ID == "SkyTreeViewControl_Style" )
 					{
-						memflag = true ;
+						bolStyleExists = true ;
 						break ;
 					}
 				}
-				if( !memflag )
+				if( !bolStyleExists )
 				{
 					HtmlGenericControl htmlGeneric = new HtmlGenericControl("style");
 					htmlGeneric.ID = "SkyTreeViewControl_Style" ;

@@ -55,36 +55,36 @@ order by
 	orders.orderid,
 	trim(products.productname)";
 						IDataReader reader = myOleDbCommand.ExecuteReader();
-						SkyTreeNode node = null ;
-						SkyTreeNode node2 = null ;
+						SkyTreeNode customerNode = null ;
+						SkyTreeNode orderNode = null ;
 						while ( reader.Read() )
 						{
-							string str1 = Convert.ToString(reader.GetValue(0));
-							string str2 = Convert.ToString(reader.GetValue(1));
-							string str3 = Convert.ToString(reader.GetValue(2));
+							string strCompanyName = Convert.ToString(reader.GetValue(0));
+							string strOrderText = Convert.ToString(reader.GetValue(1));
+							string strProductName = Convert.ToString(reader.GetValue(2));
 
-							if( node == null || str1 != node.Text )
+							if( customerNode == null || strCompanyName != customerNode.Text )
 							{
 								// 若父节点为空或者父节点的Text属性的值不等于指定的值
-								node2 = null ;
-								node = new SkyTreeNode();
-								node.Text = str1 ;
-								node.Icon = "customer.bmp" ;
-								myTreeView.Nodes.Add( node );
+								orderNode = null ;
+								customerNode = new SkyTreeNode();
+								customerNode.Text = strCompanyName ;
+								customerNode.Icon = "customer.bmp" ;
+								myTreeView.Nodes.Add( customerNode );
 							}
-							if( node2 == null || str2 != node2.Text )
+							if( orderNode == null || strOrderText != orderNode.Text )
 							{
 								// 若父节点为空或者父节点的Text属性的值不等于指定的值
-								node2 = new SkyTreeNode();
-								node2.Text = str2 ;
-								node2.Icon = "order.bmp" ;
-								node.Nodes.Add( node2 );
+								orderNode = new SkyTreeNode();
+								orderNode.Text = strOrderText ;
+								orderNode.Icon = "order.bmp" ;
+								customerNode.Nodes.Add( orderNode );
 							}
-							SkyTreeNode node3 = new SkyTreeNode();
-							node3.Text = str3 ;
-							node3.Icon = "product.bmp" ;
-							node3.OnClick = "alert('"+HttpUtility.JavaScriptStringEncode(str3)+"')" ;
-							node2.Nodes.Add( node3 );
+							SkyTreeNode productNode = new SkyTreeNode();
+							productNode.Text = strProductName ;
+							productNode.Icon = "product.bmp" ;
+							productNode.OnClick = "alert('"+HttpUtility.JavaScriptStringEncode(strProductName)+"')" ;
+							orderNode.Nodes.Add( productNode );
 						}
 						reader.Close();
 
@@ -92,14 +92,13 @@ order by
 						reader = myOleDbCommand.ExecuteReader();
 						while ( reader.Read() )
 						{
-							string g = System.Guid.NewGuid().ToString();
-							SkyTreeNode node4 = new SkyTreeNode();
-							node4.ID = g ;
-							node4.Text = Convert.ToString(reader.GetValue(1));
-							node4.Icon = "customer.bmp" ;
-							node4.XMLSource = "TreeViewNodeXml.aspx?KeyType=customerid&KeyValue="
+							SkyTreeNode customerNode2 = new SkyTreeNode();
+							customerNode2.ID = System.Guid.NewGuid().ToString() ;
+							customerNode2.Text = Convert.ToString(reader.GetValue(1));
+							customerNode2.Icon = "customer.bmp" ;
+							customerNode2.XMLSource = "TreeViewNodeXml.aspx?KeyType=customerid&KeyValue="
 												+Convert.ToString(reader.GetValue(0));
-							myTreeView2.Nodes.Add( node4 );
+							myTreeView2.Nodes.Add( customerNode2 );
 						}
 						reader.Close();
 					}

@@ -50,8 +50,7 @@ namespace CS_Discovery
 						while( reader.Read() )
 						{
 							writer.WriteStartElement("Node") ;
-							string g = System.Guid.NewGuid().ToString();
-							writer.WriteElementString( "ID" ,  g );
+							writer.WriteElementString( "ID" ,  System.Guid.NewGuid().ToString() );
 							writer.WriteElementString("Icon" , "order.bmp" );
 							writer.WriteElementString("Text" 
 								, Convert.ToString(reader.GetValue(0))
@@ -81,8 +80,7 @@ where
 						while( reader.Read() )
 						{
 							writer.WriteStartElement("Node") ;
-							string g = System.Guid.NewGuid().ToString();
-							writer.WriteElementString( "ID" ,  g );
+							writer.WriteElementString( "ID" ,  System.Guid.NewGuid().ToString() );
 							writer.WriteElementString("Icon" , "product.bmp" );
 							writer.WriteElementString("Text" 
 								, Convert.ToString(reader.GetValue(0)) ) ;
